@@ -37,7 +37,7 @@ namespace dorvaRel.Helpers.Classes
             return email;
         }
 
-        public static void GetImieNazwisko(String input, out String nazwiskoPo, out String nazwiskoPrzed, out String imie)
+        public static void GetImieNazwisko(String input, ref String nazwiskoPo, ref String nazwiskoPrzed, ref String imie)
         {
             nazwiskoPo = "";
             nazwiskoPrzed = "";
@@ -111,7 +111,7 @@ namespace dorvaRel.Helpers.Classes
             kodPocztowy = "";
 
             input = input.Replace("\r\n", " ");
-            GetImieNazwisko(input, out nazwiskoPo, out nazwiskoPrzed, out imie);
+            GetImieNazwisko(input, ref nazwiskoPo, ref nazwiskoPrzed, ref imie);
             kodPocztowy = GetKodPocztowy(input);
 
             if (!String.IsNullOrEmpty(imie) && (!String.IsNullOrEmpty(nazwiskoPo) || !String.IsNullOrEmpty(nazwiskoPrzed)))

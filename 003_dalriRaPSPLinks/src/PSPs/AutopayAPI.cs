@@ -1,4 +1,4 @@
-using dorvaRel.Base.Classes.Collections;
+using dorvaRel.Helpers.Classes.Collections;
 using dorvaRel.Base.Helpers;
 using dorvaRel.Crypto.Helpers;
 using dalriRaPSPLinks.Models;

@@ -8,7 +8,7 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
 using System.Threading.Tasks;
-using dorvaRel.Base.Classes.Collections;
+using dorvaRel.Helpers.Classes.Collections;
 
 using dalriRaPSPLinks.PSPs;
 
@@ -81,7 +81,7 @@ namespace dalriRaPSPLinks.PSPs
                 ;
             // The surname falls back to the company/full-name part when no separate surname is
             // found.
-            dorvaRel.Base.Classes.CustomerIdentification.GetImieNazwisko(d.CustomerFullName, ref _imieNazwiskoFirmy_, ref customerLastName, ref firstName);
+            dorvaRel.Helpers.Classes.CustomerIdentification.GetImieNazwisko(d.CustomerFullName, ref _imieNazwiskoFirmy_, ref customerLastName, ref firstName);
             if (!string.IsNullOrEmpty(customerLastName))
                 lastName = customerLastName;
             else if (!string.IsNullOrEmpty(_imieNazwiskoFirmy_))

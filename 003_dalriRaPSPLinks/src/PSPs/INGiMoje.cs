@@ -7,8 +7,8 @@ using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
-using dorvaRel.Base.Classes;
-using dorvaRel.Base.Classes.Collections;
+using dorvaRel.Helpers.Classes;
+using dorvaRel.Helpers.Classes.Collections;
 using System.Threading.Tasks;
 using dalriRaPSPLinks.PSPs;
 
@@ -171,7 +171,7 @@ namespace dalriRaPSPLinks.PSPs
                 new SerializableKeyValuePair{ Key="serviceId", Value="" },
                 new SerializableKeyValuePair{ Key="token", Value="" },
                 new SerializableKeyValuePair{ Key="title", Value="Płatność za {DocumentNumber}" },
-                new SerializableKeyValuePair{ Key="orderID", Value="{DocumentNumber}" },
+                new SerializableKeyValuePair{ Key="orderId", Value="{DocumentNumber}" },
                 new SerializableKeyValuePair{ Key="returnUrl", Value="http://www.payments.example/?result=UNKNOWN" },
                 new SerializableKeyValuePair{ Key="successReturnUrl", Value="http://www.payments.example/?result=OK" },
                 new SerializableKeyValuePair{ Key="failureReturnUrl", Value="http://www.payments.example/?result=FAIL" },

@@ -1,5 +1,5 @@
-using dorvaRel.Base.Classes;
-using dorvaRel.Base.Classes.Collections;
+using dorvaRel.Helpers.Classes;
+using dorvaRel.Helpers.Classes.Collections;
 using dorvaRel.Base.Helpers;
 using dorvaRel.Crypto.Helpers;
 using dalriRaPSPLinks.Models;

@@ -1,4 +1,4 @@
-using dorvaRel.Base.Classes.Collections;
+using dorvaRel.Helpers.Classes.Collections;
 using dorvaRel.Crypto.Helpers;
 using Newtonsoft.Json.Linq;
 using System;

@@ -60,7 +60,7 @@ namespace dalriRaPSPLinks.UI
             // 
             // bindingSourceConfigParams
             // 
-            this.bindingSourceConfigParams.DataSource = typeof(dorvaRel.Base.Classes.Collections.SerializableKeyValuePair);
+            this.bindingSourceConfigParams.DataSource = typeof(dorvaRel.Helpers.Classes.Collections.SerializableKeyValuePair);
             // 
             // gridViewConfigParams
             // 
