@@ -10,12 +10,12 @@ gcc -shared -fPIC -O2 -o stubs/WinAPI/libwinapi.so stubs/WinAPI/winapi.c
 work=$(mktemp -d)
 if [ "${1:-}" = test ]; then db=$work/faktury.db; else db=stubs/SqlServer/faktury.db; fi
 dotnet stubs/SqlServer/bin/Debug/net10.0/SqlServer.dll 14330 "$db" & sql=$!
-dotnet stubs/WebServices/bin/Debug/net10.0/WebServices.dll 18080 stubs/WebServices/ca/ca.crt & web=$!
+dotnet stubs/WebServices/bin/Debug/net10.0/WebServices.dll 18080 stubs/WebServices/ca/ca.pem & web=$!
 trap 'kill $sql $web 2>/dev/null; rm -rf "$work"' EXIT
 for port in 14330 18080; do
   for i in $(seq 100); do (exec 3<>/dev/tcp/127.0.0.1/$port) 2>/dev/null && break; sleep 0.2; done
 done
-cert-sync --quiet --user stubs/WebServices/ca/ca.crt
+cert-sync --quiet --user stubs/WebServices/ca/ca.pem
 
 export https_proxy=http://127.0.0.1:18080 http_proxy=http://127.0.0.1:18080 no_proxy=
 export LD_LIBRARY_PATH=$root/stubs/WinAPI

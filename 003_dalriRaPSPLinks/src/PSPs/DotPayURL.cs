@@ -100,7 +100,7 @@ namespace dalriRaPSPLinks.PSPs
             // Drops parameters with empty values from the query. Empty values add nothing to chk,
             // so omitting them leaves the checksum unchanged.
             NameValueCollection coll = HttpUtility.ParseQueryString(parms);
-            parms = string.Join("&", coll.ToKeyValuePairs().Where(w => !string.IsNullOrEmpty(w.Value)).Select(s => s.Key + "=" + s.Value).ToArray());
+            parms = string.Join("&", coll.ToKeyValuePairs().Where(w => !string.IsNullOrEmpty(w.Value)).Select(s => s.Key + "=" + UrlEncode(s.Value)).ToArray());
 
             using (var httpClient = new HttpClient())
             {

@@ -1,0 +1,188 @@
+// Tests of DatabaseManager against the SQL Server stand-in (stubs/SqlServer) serving the example invoicing database.
+using System;
+using System.Data.SqlClient;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using dalriRaPSPLinks.Classes;
+using dalriRaPSPLinks.Models;
+using dalriRaPSPLinks.Models.XML;
+using Xunit;
+
+/// <summary>
+/// Uses system 0 of the shipped PSPLinks.xml (copied beside the program), whose connection string
+/// points at the stand-in on 127.0.0.1:14330. DataConfigManager and DatabaseManager keep static
+/// state, hence the named collection: other tests loading a configuration belong in it too.
+/// Every change to the database is undone before a test ends.
+/// </summary>
+[Collection("DataConfigManager")]
+public class DatabaseManagerTests
+{
+    static readonly string ShippedConfig = Path.Combine(Path.GetDirectoryName(typeof(DatabaseManagerTests).Assembly.Location), "PSPLinks.xml");
+    static readonly DateTime Year2024 = new DateTime(2024, 1, 1), EndOf2024 = new DateTime(2024, 12, 31);
+
+    // Loads the configuration and runs the system's params queries, as choosing a profile does.
+    static SystemNode Load(string configFile)
+    {
+        DataConfigManager.LoadXMLConfiguration(configFile);
+        var system = DataConfigManager.GetSystems().Single(s => s.Id == 0);
+        DatabaseManager.GetSystemParamsBySystemId(system);
+        return system;
+    }
+
+    // The shipped configuration with system 0's getDocuments and params replaced.
+    static SystemNode LoadVariant(string getDocuments, params (string Name, string Query)[] systemParams)
+    {
+        var xDoc = XDocument.Load(ShippedConfig);
+        var xSystem = xDoc.Root.Element("systems").Elements("system").Single(s => s.Element("id").Value == "0");
+        xSystem.Element("getDocuments").Value = getDocuments;
+        xSystem.Element("params").ReplaceNodes(systemParams.Select(p => new XElement("param", new XAttribute("name", p.Name), p.Query)));
+        string file = Path.Combine(Path.GetTempPath(), $"PSPLinks-{Guid.NewGuid():N}.xml");
+        try
+        {
+            xDoc.Save(file);
+            return Load(file);
+        }
+        finally { File.Delete(file); }
+    }
+
+    static DocumentEntity Read(SystemNode system, int id, DateTime date) =>
+        DatabaseManager.GetDocumentList(system, date, date).Single(d => d.DocumentId == id);
+
+    [Fact]
+    public void ShippedSystemListsTheExampleInvoicesWithTheirTypes()
+    {
+        var system = Load(ShippedConfig);
+
+        var documents = DatabaseManager.GetDocumentList(system, Year2024, EndOf2024);
+
+        Assert.Equal(Enumerable.Range(1, 8).Select(i => (int?)i), documents.Select(d => d.DocumentId));
+        var first = documents[0];
+        Assert.Equal(("Jan Kowalski", "jan.kowalski@example.com", "FV/1/01/2024"), (first.CustomerFullName, first.CustomerEmail, first.DocumentNumber));
+        Assert.Equal((new DateTime(2024, 1, 15), 1230.00m, "PLN", 1230.00m), (first.DocumentDate.Value, first.DocumentValue.Value, first.DocumentCurrency, first.DocumentValuePLN.Value));
+        var euro = documents.Single(d => d.DocumentId == 3);
+        Assert.Equal((250.00m, "EUR", 1087.50m), (euro.DocumentValue.Value, euro.DocumentCurrency, euro.DocumentValuePLN.Value));
+        Assert.Null(documents.Single(d => d.DocumentId == 5).DocumentNote);
+        Assert.Null(documents.Single(d => d.DocumentId == 8).CustomerEmail);
+
+        // Both ends of the range are included; a range without invoices gives an empty list.
+        Assert.Equal(new int?[] { 1, 2, 3 }, DatabaseManager.GetDocumentList(system, new DateTime(2024, 1, 15), new DateTime(2024, 1, 31)).Select(d => d.DocumentId));
+        Assert.Empty(DatabaseManager.GetDocumentList(system, new DateTime(2023, 1, 1), new DateTime(2023, 12, 31)));
+    }
+
+    [Fact]
+    public void ParamsQueryResultsReplaceTheirPlaceholders()
+    {
+        // {Table} and {Currency} come from the params queries; {Unknown} has no param and stays as written.
+        var system = LoadVariant(
+            "SELECT CustomerName AS CustomerFullName, CustomerEmail, Id AS DocumentId, DocumentDate, Amount AS DocumentValue, Currency AS DocumentCurrency, " +
+            "AmountPLN AS DocumentValuePLN, Number AS DocumentNumber, '{Unknown}' AS DocumentNote, 0 AS PaymentLinkSet, PaymentLink " +
+            "FROM {Table} WHERE Currency = '{Currency}' AND DocumentDate BETWEEN @DateSince AND @DateTo ORDER BY Id",
+            ("Table", "SELECT 'Documents'"), ("Currency", "SELECT Currency FROM Documents WHERE Id = 6"));
+
+        var documents = DatabaseManager.GetDocumentList(system, Year2024, EndOf2024);
+
+        Assert.Equal(new int?[] { 3, 6, 8 }, documents.Select(d => d.DocumentId));
+        Assert.All(documents, d => Assert.Equal(("EUR", "{Unknown}"), (d.DocumentCurrency, d.DocumentNote)));
+    }
+
+    [Fact]
+    public void ParamsQueryWithoutValueBreaksTheQueries()
+    {
+        const string Query = "SELECT '{Empty}' AS CustomerFullName, NULL AS CustomerEmail, 1 AS DocumentId, NULL AS DocumentDate, NULL AS DocumentValue, " +
+            "NULL AS DocumentCurrency, NULL AS DocumentValuePLN, NULL AS DocumentNumber, NULL AS DocumentNote, 0 AS PaymentLinkSet, NULL AS PaymentLink " +
+            "WHERE @DateSince <= @DateTo";
+
+        // A NULL value arrives as DBNull and becomes empty text.
+        var system = LoadVariant(Query, ("Empty", "SELECT NULL"));
+        Assert.Equal("", DatabaseManager.GetDocumentList(system, Year2024, EndOf2024).Single().CustomerFullName);
+
+        // No row at all gives null, on which the substitution fails.
+        system = LoadVariant(Query, ("Empty", "SELECT 'x' WHERE 1 = 0"));
+        Assert.Throws<NullReferenceException>(() => DatabaseManager.GetDocumentList(system, Year2024, EndOf2024));
+    }
+
+    [Theory]
+    [InlineData("<PSP>https://pay.example.com/p/abc</PSP>", "https://pay.example.com/p/abc")]
+    [InlineData("https://pay.example.com/p/plain", "https://pay.example.com/p/plain")]
+    [InlineData("Zapłać online: <PSP>https://pay.example.com/p/x1</PSP> dziękujemy", "https://pay.example.com/p/x1")]
+    [InlineData("Link https://pay.example.com/p/y2 w treści", "https://pay.example.com/p/y2")]
+    [InlineData("http://pay.example.com/p/not-https", "")]
+    [InlineData("brak linku", "")]
+    public void PaymentLinkIsTakenFromTheStoredText(string stored, string expected)
+    {
+        var system = Load(ShippedConfig);
+        var document = Read(system, 7, new DateTime(2024, 3, 20));
+        try
+        {
+            DatabaseManager.SetPaymentLink(new DocumentEntity { DocumentId = 7, PaymentLink = stored, PaymentId = "T-7" }, system);
+
+            var read = Read(system, 7, new DateTime(2024, 3, 20));
+
+            // Any stored text counts as a set link, even when no link can be taken from it.
+            Assert.Equal((true, expected), (read.PaymentLinkSet, read.PaymentLink));
+        }
+        finally { DatabaseManager.RemovePaymentLink(document, system); }
+    }
+
+    [Fact]
+    public void ExampleInvoiceWithALinkIsReadWithoutTheMarkers()
+    {
+        var system = Load(ShippedConfig);
+
+        var withLink = Read(system, 4, new DateTime(2024, 2, 12));
+        var withoutLink = Read(system, 5, new DateTime(2024, 2, 29));
+
+        Assert.Equal((true, "https://pay.example.com/p/7f3a9c21"), (withLink.PaymentLinkSet, withLink.PaymentLink));
+        Assert.Equal((false, ""), (withoutLink.PaymentLinkSet, withoutLink.PaymentLink));
+    }
+
+    [Fact]
+    public void PaymentLinkIsSetAndRemoved()
+    {
+        var system = Load(ShippedConfig);
+        var date = new DateTime(2024, 1, 31);
+        var document = Read(system, 3, date);
+        try
+        {
+            document.PaymentLink = "https://pay.example.com/p/rt-3";
+            document.PaymentId = "RT-3";
+            DatabaseManager.SetPaymentLink(document, system);
+
+            var set = Read(system, 3, date);
+            Assert.Equal((true, "https://pay.example.com/p/rt-3"), (set.PaymentLinkSet, set.PaymentLink));
+            Assert.Equal("RT-3", StoredPaymentId(system, 3));
+
+            DatabaseManager.RemovePaymentLink(set, system);
+
+            var removed = Read(system, 3, date);
+            Assert.Equal((false, ""), (removed.PaymentLinkSet, removed.PaymentLink));
+            Assert.Null(StoredPaymentId(system, 3));
+        }
+        finally { DatabaseManager.RemovePaymentLink(document, system); }
+    }
+
+    [Fact]
+    public void SetPaymentLinkNeedsAPaymentId()
+    {
+        var system = Load(ShippedConfig);
+
+        // A null value is sent as "not supplied", which SQL Server refuses; nothing is written.
+        var ex = Assert.Throws<SqlException>(() => DatabaseManager.SetPaymentLink(new DocumentEntity { DocumentId = 3, PaymentLink = "https://pay.example.com/p/no-id" }, system));
+
+        Assert.Contains("'@PaymentId', which was not supplied", ex.Message);
+        Assert.False(Read(system, 3, new DateTime(2024, 1, 31)).PaymentLinkSet);
+    }
+
+    static object StoredPaymentId(SystemNode system, int id)
+    {
+        using (var db = new SqlConnection(system.ConnectionString))
+        {
+            db.Open();
+            var cmd = new SqlCommand("SELECT PaymentId FROM Documents WHERE Id = @Id", db);
+            cmd.Parameters.AddWithValue("@Id", id);
+            var value = cmd.ExecuteScalar();
+            return value is DBNull ? null : value;
+        }
+    }
+}
