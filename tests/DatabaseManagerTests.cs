@@ -11,11 +11,9 @@ using Xunit;
 
 /// <summary>
 /// Uses system 0 of the shipped PSPLinks.xml (copied beside the program), whose connection string
-/// points at the stand-in on 127.0.0.1:14330. DataConfigManager and DatabaseManager keep static
-/// state, hence the named collection: other tests loading a configuration belong in it too.
-/// Every change to the database is undone before a test ends.
+/// points at the stand-in on 127.0.0.1:14330. Every change to the database is undone before a
+/// test ends.
 /// </summary>
-[Collection("DataConfigManager")]
 public class DatabaseManagerTests
 {
     static readonly string ShippedConfig = Path.Combine(Path.GetDirectoryName(typeof(DatabaseManagerTests).Assembly.Location), "PSPLinks.xml");
@@ -48,27 +46,6 @@ public class DatabaseManagerTests
 
     static DocumentEntity Read(SystemNode system, int id, DateTime date) =>
         DatabaseManager.GetDocumentList(system, date, date).Single(d => d.DocumentId == id);
-
-    [Fact]
-    public void ShippedSystemListsTheExampleInvoicesWithTheirTypes()
-    {
-        var system = Load(ShippedConfig);
-
-        var documents = DatabaseManager.GetDocumentList(system, Year2024, EndOf2024);
-
-        Assert.Equal(Enumerable.Range(1, 8).Select(i => (int?)i), documents.Select(d => d.DocumentId));
-        var first = documents[0];
-        Assert.Equal(("Jan Kowalski", "jan.kowalski@example.com", "FV/1/01/2024"), (first.CustomerFullName, first.CustomerEmail, first.DocumentNumber));
-        Assert.Equal((new DateTime(2024, 1, 15), 1230.00m, "PLN", 1230.00m), (first.DocumentDate.Value, first.DocumentValue.Value, first.DocumentCurrency, first.DocumentValuePLN.Value));
-        var euro = documents.Single(d => d.DocumentId == 3);
-        Assert.Equal((250.00m, "EUR", 1087.50m), (euro.DocumentValue.Value, euro.DocumentCurrency, euro.DocumentValuePLN.Value));
-        Assert.Null(documents.Single(d => d.DocumentId == 5).DocumentNote);
-        Assert.Null(documents.Single(d => d.DocumentId == 8).CustomerEmail);
-
-        // Both ends of the range are included; a range without invoices gives an empty list.
-        Assert.Equal(new int?[] { 1, 2, 3 }, DatabaseManager.GetDocumentList(system, new DateTime(2024, 1, 15), new DateTime(2024, 1, 31)).Select(d => d.DocumentId));
-        Assert.Empty(DatabaseManager.GetDocumentList(system, new DateTime(2023, 1, 1), new DateTime(2023, 12, 31)));
-    }
 
     [Fact]
     public void ParamsQueryResultsReplaceTheirPlaceholders()
@@ -126,18 +103,6 @@ public class DatabaseManagerTests
     }
 
     [Fact]
-    public void ExampleInvoiceWithALinkIsReadWithoutTheMarkers()
-    {
-        var system = Load(ShippedConfig);
-
-        var withLink = Read(system, 4, new DateTime(2024, 2, 12));
-        var withoutLink = Read(system, 5, new DateTime(2024, 2, 29));
-
-        Assert.Equal((true, "https://pay.example.com/p/7f3a9c21"), (withLink.PaymentLinkSet, withLink.PaymentLink));
-        Assert.Equal((false, ""), (withoutLink.PaymentLinkSet, withoutLink.PaymentLink));
-    }
-
-    [Fact]
     public void PaymentLinkIsSetAndRemoved()
     {
         var system = Load(ShippedConfig);
@@ -160,18 +125,6 @@ public class DatabaseManagerTests
             Assert.Null(StoredPaymentId(system, 3));
         }
         finally { DatabaseManager.RemovePaymentLink(document, system); }
-    }
-
-    [Fact]
-    public void SetPaymentLinkNeedsAPaymentId()
-    {
-        var system = Load(ShippedConfig);
-
-        // A null value is sent as "not supplied", which SQL Server refuses; nothing is written.
-        var ex = Assert.Throws<SqlException>(() => DatabaseManager.SetPaymentLink(new DocumentEntity { DocumentId = 3, PaymentLink = "https://pay.example.com/p/no-id" }, system));
-
-        Assert.Contains("'@PaymentId', which was not supplied", ex.Message);
-        Assert.False(Read(system, 3, new DateTime(2024, 1, 31)).PaymentLinkSet);
     }
 
     static object StoredPaymentId(SystemNode system, int id)

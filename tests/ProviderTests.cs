@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
-using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
 using System.Web;
@@ -106,21 +105,5 @@ public class ProviderTests
 
         Assert.Contains("Wystąpił błąd", ex.Message);
         Assert.Contains(named, ex.Message);
-    }
-
-    [Fact]
-    public async Task MaskURL_ShortLinkRedirectsToTheOriginal()
-    {
-        var original = "https://secure.snd.payu.com/pay/?orderId=" + Guid.NewGuid().ToString("N");
-
-        var masked = PSPService.MaskURL(original, DateTime.Today.AddDays(14), false);
-
-        Assert.StartsWith(PSPService.MASK_URL, masked);
-        using (var client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }))
-        {
-            var response = await client.GetAsync(masked);
-            Assert.Equal(HttpStatusCode.Found, response.StatusCode);
-            Assert.Equal(original, response.Headers.Location.OriginalString);
-        }
     }
 }

@@ -170,7 +170,8 @@ public static class Certificates
             return;
         }
         using var key = RSA.Create(2048);
-        var req = new CertificateRequest("CN=dalriRa web services stand-in CA, O=dalriRa tests", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
+        // A CA of its own name each time it is made: cert-sync drops a new CA whose subject equals the one it replaces.
+        var req = new CertificateRequest($"CN=dalriRa web services stand-in CA {DateTime.UtcNow:yyyyMMddHHmmss}, O=dalriRa tests", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1);
         req.CertificateExtensions.Add(new X509BasicConstraintsExtension(true, false, 0, true));
         req.CertificateExtensions.Add(new X509KeyUsageExtension(X509KeyUsageFlags.KeyCertSign | X509KeyUsageFlags.CrlSign, true));
         req.CertificateExtensions.Add(new X509SubjectKeyIdentifierExtension(req.PublicKey, false));
