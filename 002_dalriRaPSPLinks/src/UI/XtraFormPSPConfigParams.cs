@@ -27,7 +27,7 @@ namespace dalriRaPSPLinks.UI
             textEditConnectionString.Dock = DockStyle.Top;
             XtraUserControlPSPConfigParams.Dock = DockStyle.Fill;
 
-            var panelButtons = new Panel { Dock = DockStyle.Bottom, Height = 35 };
+            var panelButtons = new Panel { Dock = DockStyle.Bottom, Size = new System.Drawing.Size(600, 35) };
             var simpleButtonOK = new DevExpress.XtraEditors.SimpleButton { Text = "OK", DialogResult = DialogResult.OK, Anchor = AnchorStyles.Top | AnchorStyles.Right };
             var simpleButtonCancel = new DevExpress.XtraEditors.SimpleButton { Text = "Anuluj", DialogResult = DialogResult.Cancel, Anchor = AnchorStyles.Top | AnchorStyles.Right };
             simpleButtonOK.SetBounds(432, 6, 75, 23);
