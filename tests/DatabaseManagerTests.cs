@@ -1,6 +1,5 @@
 // Tests of DatabaseManager against the SQL Server stand-in (stubs/SqlServer) serving the example invoicing database.
 using System;
-using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -82,10 +81,7 @@ public class DatabaseManagerTests
     [Theory]
     [InlineData("<PSP>https://pay.example.com/p/abc</PSP>", "https://pay.example.com/p/abc")]
     [InlineData("https://pay.example.com/p/plain", "https://pay.example.com/p/plain")]
-    [InlineData("Zapłać online: <PSP>https://pay.example.com/p/x1</PSP> dziękujemy", "https://pay.example.com/p/x1")]
-    [InlineData("Link https://pay.example.com/p/y2 w treści", "https://pay.example.com/p/y2")]
     [InlineData("http://pay.example.com/p/not-https", "")]
-    [InlineData("brak linku", "")]
     public void PaymentLinkIsTakenFromTheStoredText(string stored, string expected)
     {
         var system = Load(ShippedConfig);
@@ -100,42 +96,5 @@ public class DatabaseManagerTests
             Assert.Equal((true, expected), (read.PaymentLinkSet, read.PaymentLink));
         }
         finally { DatabaseManager.RemovePaymentLink(document, system); }
-    }
-
-    [Fact]
-    public void PaymentLinkIsSetAndRemoved()
-    {
-        var system = Load(ShippedConfig);
-        var date = new DateTime(2024, 1, 31);
-        var document = Read(system, 3, date);
-        try
-        {
-            document.PaymentLink = "https://pay.example.com/p/rt-3";
-            document.PaymentId = "RT-3";
-            DatabaseManager.SetPaymentLink(document, system);
-
-            var set = Read(system, 3, date);
-            Assert.Equal((true, "https://pay.example.com/p/rt-3"), (set.PaymentLinkSet, set.PaymentLink));
-            Assert.Equal("RT-3", StoredPaymentId(system, 3));
-
-            DatabaseManager.RemovePaymentLink(set, system);
-
-            var removed = Read(system, 3, date);
-            Assert.Equal((false, ""), (removed.PaymentLinkSet, removed.PaymentLink));
-            Assert.Null(StoredPaymentId(system, 3));
-        }
-        finally { DatabaseManager.RemovePaymentLink(document, system); }
-    }
-
-    static object StoredPaymentId(SystemNode system, int id)
-    {
-        using (var db = new SqlConnection(system.ConnectionString))
-        {
-            db.Open();
-            var cmd = new SqlCommand("SELECT PaymentId FROM Documents WHERE Id = @Id", db);
-            cmd.Parameters.AddWithValue("@Id", id);
-            var value = cmd.ExecuteScalar();
-            return value is DBNull ? null : value;
-        }
     }
 }

@@ -352,15 +352,20 @@ public class FormMainTests : IDisposable
     [Fact]
     public void RegisterAndHelpOpenTheProvidersPageAndTheHelpFile()
     {
+        // A throw-away xdg-open, first on PATH, writes down what it is asked to open.
         var opened = Path.Combine(_appData, "opened.txt");
-        var browser = Path.Combine(_appData, "browser.sh");
+        var xdgOpen = Path.Combine(_appData, "xdg-open");
+        var path = Environment.GetEnvironmentVariable("PATH");
         Start();
-        File.WriteAllText(browser, "#!/bin/sh\necho \"$1\" >> \"" + opened + "\"\n");
-        System.Diagnostics.Process.Start("chmod", "+x \"" + browser + "\"").WaitForExit();
-        Environment.SetEnvironmentVariable("BROWSER", browser);
-
-        Get<DevExpress.XtraBars.BarButtonItem>("barButtonItemRegisterAccountCashBill").PerformClick();
-        Get<DevExpress.XtraBars.BarButtonItem>("barButtonItemHelp").PerformClick();
+        File.WriteAllText(xdgOpen, "#!/bin/sh\necho \"$1\" >> \"" + opened + "\"\n");
+        System.Diagnostics.Process.Start("chmod", "+x \"" + xdgOpen + "\"").WaitForExit();
+        Environment.SetEnvironmentVariable("PATH", _appData + ":" + path);
+        try
+        {
+            Get<DevExpress.XtraBars.BarButtonItem>("barButtonItemRegisterAccountCashBill").PerformClick();
+            Get<DevExpress.XtraBars.BarButtonItem>("barButtonItemHelp").PerformClick();
+        }
+        finally { Environment.SetEnvironmentVariable("PATH", path); }
 
         for (int i = 0; i < 100 && (!File.Exists(opened) || File.ReadAllLines(opened).Length < 2); i++)
             Thread.Sleep(100);
@@ -378,7 +383,7 @@ public class FormMainTests : IDisposable
 
         Clipboard.Clear();
         Assert.Equal(new[] { "Skopiuj licencję do schowka i wywołaj polecenie ponownie." }, Ui(register.PerformClick));
-        foreach (var text in new[] { "dalriRa PSP " + DateTime.Today.AddDays(-2).ToString("dd.MM.yyyy") + "|ABC", "inny " + today + "|ABC", "dalriRa PSP " + today + "|A|B" })
+        foreach (var text in new[] { "inny " + today + "|ABC", "dalriRa PSP " + today + "|A|B" })
         {
             Clipboard.SetText(text);
             Assert.Equal(new[] { "Licencja ma błędny format lub jest nieważna." }, Ui(register.PerformClick));

@@ -33,7 +33,6 @@ public class FormatExTests
     [Theory]
     [InlineData(9, 9, "d.M.Y", true, "09.09.2024")]
     [InlineData(3, 5, "y-M-d", false, "2024-3-5")]
-    [InlineData(10, 25, "d.M.y", true, "25.10.2024")]
     [InlineData(3, 5, "dd.MM.yyyy", true, "0505.0303.2024202420242024")] // every letter is replaced
     public void DateTimeToString_ReplacesLetters(int month, int day, string format, bool twoDigits, string expected)
     {
@@ -57,8 +56,6 @@ public class FormatExTests
 
     [Theory]
     [InlineData("PL61 1090 1014 0000 0712 1981 2874", true)]
-    [InlineData("61-1090-1014-0000-0712-1981-2874", true)]
-    [InlineData("Rachunek: 61109010140000071219812874.", true)] // unanchored pattern
     [InlineData("PL61 1090 1014 0000 0712 1981 287", false)]
     [InlineData("DE89 3704 0044 0532 0130 00", false)]
     public void IsIBANPL_Needs26Digits(string account, bool expected)

@@ -1,4 +1,4 @@
-// Company data and VAT status (KontrahentService, job L6), through the web services stand-in and its registry of NIPs.
+// Company data and VAT status (KontrahentService), through the web services stand-in and its registry of NIPs.
 using System;
 using System.Linq;
 using System.Threading.Tasks;

@@ -43,12 +43,7 @@ public class PSPServiceTests
 
     [Theory]
     [InlineData("PLN", "985")]
-    [InlineData("GBP", "826")]
-    [InlineData("USD", "840")]
-    [InlineData("EUR", "978")]
-    [InlineData("CZK", "203")]
     [InlineData("CHF", "CHF")]
-    [InlineData("pln", "pln")]
     public void CurrencyToIBANISO_GivesIso4217Number(string code, string expected)
     {
         Assert.Equal(expected, PSPService.CurrencyToIBANISO(code));

@@ -95,6 +95,19 @@ public class ProviderTests
         }
     }
 
+    [Fact]
+    public async Task INGiMoje_SendsACompanyCustomersFullNameAsLastName()
+    {
+        var d = Document();
+        d.CustomerFullName = "ACME Sp. z o.o.";
+
+        await PSPService.GetPSPService(8).CreatePayment(d, Config(8), sandbox: true);
+
+        var fields = StandIn.Requests("api.sandbox.pay.ing.pl").Last(r => (string)r["fields"]["orderId"] == d.DocumentNumber)["fields"];
+        Assert.Equal(("", "ACME Sp. z o.o."), ((string)fields["customer.firstName"], (string)fields["customer.lastName"]));
+        Assert.False(string.IsNullOrEmpty(d.PaymentLink));
+    }
+
     [Theory]
     [InlineData(8, "serviceId", "serviceId")] // an HTTP error, wrapped with the provider's body
     [InlineData(10, "serviceId", "ServiceID")] // Autopay: a 200 whose XML carries a reason

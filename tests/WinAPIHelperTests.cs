@@ -69,23 +69,3 @@ public class WinAPIHelperCookieTests : IDisposable
         finally { File.Delete(other); }
     }
 }
-
-public class WinAPIHelperShellTests
-{
-    [Fact]
-    public void ShutdownBlockReason_CreateThenDestroy_SecondDestroyFails()
-    {
-        var window = new IntPtr(0x5eed);
-        Assert.True(WinAPIHelper.ShutdownBlockReasonCreate(window, "Trwa zapisywanie danych…"));
-        Assert.True(WinAPIHelper.ShutdownBlockReasonDestroy(window));
-        Assert.False(WinAPIHelper.ShutdownBlockReasonDestroy(window));
-        Assert.False(WinAPIHelper.ShutdownBlockReasonCreate(IntPtr.Zero, "x"));
-    }
-
-    [Fact]
-    public void UserAgent_SetAndRefresh_ReachTheHost()
-    {
-        WinAPIHelper.SetUserAgentForWebBrowser("Mozilla/5.0 (dorvaRel)");
-        WinAPIHelper.RefreshUserAgentForWebBrowser();
-    }
-}

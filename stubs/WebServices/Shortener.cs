@@ -9,7 +9,7 @@ namespace WebServices;
 /// <summary>
 /// POST /urls/l/ {"URL","ValidTo","OneTime"} stores the address and answers {"ShortURL": code};
 /// GET /urls/l/{code} answers 302 to it while it is valid (410 once expired or, for OneTime, used).
-/// The program's start-up GET to links.example just gets 200.
+/// links.example, where the program sends its start-up GET, is answered by the same routes.
 /// </summary>
 public static class Shortener
 {
@@ -18,8 +18,7 @@ public static class Shortener
 
     public static Response Handle(Request r)
     {
-        if (r.Host == "links.example") return Response.Text(200, "OK");
-        if (r.Host != "web.link-shortener.example") return null;
+        if (r.Host != "web.link-shortener.example" && r.Host != "links.example") return null;
 
         if (r.Route("POST", "/urls/l/?").Success) return Create(r);
         var m = r.Route("GET", "/urls/l/(?<code>[A-Za-z0-9]+)");

@@ -79,13 +79,15 @@ namespace dalriRaPSPLinks.PSPs
                 _imieNazwiskoFirmy_ = "",
                 customerLastName = ""
                 ;
-            // The surname falls back to the company/full-name part, so a company customer is sent
-            // with its name as lastName and an empty firstName.
+            // The surname is the word before or after the first name; when none is found (a company
+            // customer), the full name is sent as lastName, with an empty firstName.
             CustomerIdentification.GetImieNazwisko(d.CustomerFullName, ref _imieNazwiskoFirmy_, ref customerLastName, ref firstName);
             if (!string.IsNullOrEmpty(customerLastName))
                 lastName = customerLastName;
             else if (!string.IsNullOrEmpty(_imieNazwiskoFirmy_))
                 lastName = _imieNazwiskoFirmy_;
+            else
+                lastName = d.CustomerFullName;
 
             string customerEmail = d.CustomerEmail ?? "";
 
