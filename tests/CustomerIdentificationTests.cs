@@ -17,6 +17,7 @@ public class CustomerIdentificationTests
     [Theory]
     [InlineData("Jan Kowalski\r\nul. Polna 1\r\n00-950 Warszawa", true, "Jan", "<NULL>", "Kowalski", "00-950")]
     [InlineData("Kowalski Jan", true, "Jan", "Kowalski", "<NULL>", "")]
+    [InlineData("Janowski Jan", true, "Jan", "Janowski", "<NULL>", "")] // the surname begins with the first name
     [InlineData("Jan", false, "Jan", "", "", "")]
     [InlineData("Zapłata za FV/1/2024", false, "", "", "", "")]
     public void GetOsobaFizycznaData_NeedsFirstNameAndSurname(string text, bool ok, string imie, string przed, string po, string kod)

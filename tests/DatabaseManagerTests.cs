@@ -63,7 +63,7 @@ public class DatabaseManagerTests
     }
 
     [Fact]
-    public void ParamsQueryWithoutValueBreaksTheQueries()
+    public void ParamsQueryWithoutValueGivesEmptyText()
     {
         const string Query = "SELECT '{Empty}' AS CustomerFullName, NULL AS CustomerEmail, 1 AS DocumentId, NULL AS DocumentDate, NULL AS DocumentValue, " +
             "NULL AS DocumentCurrency, NULL AS DocumentValuePLN, NULL AS DocumentNumber, NULL AS DocumentNote, 0 AS PaymentLinkSet, NULL AS PaymentLink " +
@@ -73,9 +73,9 @@ public class DatabaseManagerTests
         var system = LoadVariant(Query, ("Empty", "SELECT NULL"));
         Assert.Equal("", DatabaseManager.GetDocumentList(system, Year2024, EndOf2024).Single().CustomerFullName);
 
-        // No row at all gives null, on which the substitution fails.
+        // So does no row at all.
         system = LoadVariant(Query, ("Empty", "SELECT 'x' WHERE 1 = 0"));
-        Assert.Throws<NullReferenceException>(() => DatabaseManager.GetDocumentList(system, Year2024, EndOf2024));
+        Assert.Equal("", DatabaseManager.GetDocumentList(system, Year2024, EndOf2024).Single().CustomerFullName);
     }
 
     [Theory]

@@ -67,7 +67,7 @@ public class FormatExTests
     [InlineData("DE89 3704 0044 0532 0130 00", true)]
     [InlineData("PL61 1090 1014 0000 0712 1981 2874", false)]
     [InlineData("61109010140000071219812874", false)]
-    [InlineData(" PL61 1090 1014 0000 0712 1981 2874", true)] // PL test runs on the raw input
+    [InlineData(" PL61 1090 1014 0000 0712 1981 2874", false)]
     public void IsIBANNONPL_NeedsForeignCountryPrefix(string account, bool expected)
     {
         Assert.Equal(expected, FormatEx.IsIBANNONPL(account));

@@ -26,10 +26,10 @@ public class JsonTests
     }
 
     [Fact]
-    public void RandomString_HasLengthAndNeverContainsV()
+    public void RandomString_HasLengthOfLettersAndDigits()
     {
         var s = UseFullMethods.RandomString(3000);
-        Assert.Matches("^[a-uw-zA-Z0-9]{3000}$", s);
+        Assert.Matches("^[a-zA-Z0-9]{3000}$", s);
         Assert.Equal("", UseFullMethods.RandomString(0));
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -42,10 +43,10 @@ public class XMLExporterTests
     [Fact]
     public void SerializeToXmlString_UsesRootAndReplacesInvalidChars()
     {
-        var xml = XMLExporter.SerializeToXmlString(typeof(Pozycja[]), new[] { new Pozycja { Nazwa = "A\u000BB\u007FC", Kwota = 1.5m } }, "Pozycje", true);
+        var xml = XMLExporter.SerializeToXmlString(typeof(Pozycja[]), new[] { new Pozycja { Nazwa = "A\u000BB\u007FC\u0001D", Kwota = 1.5m } }, "Pozycje", true);
         Assert.StartsWith("<Pozycje ", xml);
         var item = XDocument.Parse(xml).Root.Element("Pozycja");
-        Assert.Equal("A?B?C", item.Element("Nazwa").Value);
+        Assert.Equal("A?B?C?D", item.Element("Nazwa").Value);
         Assert.Equal("1.5", item.Element("Kwota").Value);
     }
 
@@ -55,7 +56,9 @@ public class XMLExporterTests
         var e = Exporter();
         e.InsertXmlAfter("<Po/>", "/DocumentElement/Pozycja[1]");
         e.InsertXmlBefore("<Przed/>", "/DocumentElement/Pozycja[1]");
-        Assert.Equal(new[] { "Przed", "Pozycja", "Po", "Pozycja" }, Children(e.GetOuterXML()));
+        e.InsertXmlAfter("<Koniec/>");    // the default path, the document, puts it last
+        e.InsertXmlBefore("<Poczatek/>"); // or first
+        Assert.Equal(new[] { "Poczatek", "Przed", "Pozycja", "Po", "Pozycja", "Koniec" }, Children(e.GetOuterXML()));
     }
 
     [Fact]
@@ -159,7 +162,10 @@ public class XMLTransactionListExporterTests
         var d = Doc();
         XMLTransactionListExporter.PreparePodmiotData(d, "PL", "Firma", "1234563218", "012345678", "1471", "mazowieckie",
             "Warszawa", "Warszawa", "Warszawa", "Polna", "1", "2", "00-950", "Warszawa");
-        XMLTransactionListExporter.PrepareAccountData(d, 7, "Rachunek <główny>", "PL61109010140000071219812874", "PLN", 1250m, 1000m, null);
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("pl-PL"); // a decimal comma
+        try { XMLTransactionListExporter.PrepareAccountData(d, 7, "Rachunek <główny>", "PL61109010140000071219812874", "PLN", 1250.5m, 1000m, null); }
+        finally { CultureInfo.CurrentCulture = culture; }
         XMLTransactionListExporter.PrepareStatementData(d, "Wyciąg 3", new DateTime(2024, 3, 1), new DateTime(2024, 3, 31), 1250.50m, -20m);
 
         var root = XDocument.Parse(d.OuterXml).Root;
@@ -169,7 +175,7 @@ public class XMLTransactionListExporterTests
             (s.Element("StartDate").Value, s.Element("EndDate").Value, s.Element("StartBalance").Value, s.Element("EndBalance").Value, s.Element("StatementName").Value));
         Assert.Matches(@"^\d{4}-\d\d-\d\d \d\d:\d\d:\d\d \d{3}$", s.Element("ExportDate").Value);
         var a = root.Element("Account");
-        Assert.Equal(("1000", "1250", "PLN", "7", "Rachunek <główny>", "PL61109010140000071219812874"),
+        Assert.Equal(("1000", "1250.5", "PLN", "7", "Rachunek <główny>", "PL61109010140000071219812874"),
             (a.Element("AccountAvailableFunds").Value, a.Element("AccountBalance").Value, a.Element("AccountCurrency").Value,
              a.Element("AccountId").Value, a.Element("AccountName").Value, a.Element("AccountNumber").Value));
             Assert.Equal("00-950", root.Element("PodmiotAdres").Element("KodPocztowy").Value);

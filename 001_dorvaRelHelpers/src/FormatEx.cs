@@ -107,9 +107,9 @@ namespace dorvaRel.Helpers
         public static Boolean IsIBANPL(String numerRachunku)
         {
             Boolean bRet = false;
-            // The pattern is unanchored and "(PL|)" allows an empty prefix, so any string that
-            // contains 26 consecutive digits after removing spaces and dashes matches.
-            Regex re = new Regex(@"(PL|)\d{26}");
+            // "(PL|)" allows an empty prefix, so 26 digits alone, after removing spaces and
+            // dashes, match as well.
+            Regex re = new Regex(@"^(PL|)\d{26}$");
             Match m = re.Match(numerRachunku.Replace(" ", "").Replace("-", ""));
             bRet = m.Success;
 
@@ -121,9 +121,7 @@ namespace dorvaRel.Helpers
             Boolean bRet = false;
             Regex re = new Regex(@"^[A-Z]{2}");
             Match m = re.Match(numerRachunku.Replace(" ", "").Replace("-", ""));
-            // The PL test runs on the raw input, not on the stripped one, so a leading space or
-            // dash before "PL" changes the result.
-            if (m.Success && !numerRachunku.StartsWith("PL"))
+            if (m.Success && m.Value != "PL")
             {
                 bRet = true;
             }

@@ -5,13 +5,12 @@ namespace dorvaRel.Helpers
 {
     public class UseFullMethods
     {
+        // One generator for all calls: new ones made close together share a clock seed.
+        private static readonly Random random = new Random();
+
         public static String RandomString(int range)
         {
-            // The lowercase set has no 'v', so the 'v' character is never produced.
-            const string chars = "abcdefghijklmnopqrstuwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789";
-            // A new Random per call is seeded from the clock, so calls made close together can
-            // return identical strings.
-            var random = new Random();
+            const string chars = "abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789";
             return new string(Enumerable.Repeat(chars, range)
                 .Select(s => s[random.Next(s.Length)]).ToArray());
         }

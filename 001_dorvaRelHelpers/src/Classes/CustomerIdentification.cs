@@ -56,7 +56,7 @@ namespace dorvaRel.Helpers.Classes
                     imie = spImie[0];
 
                     //szukam imienia
-                    int wCombi = input.IndexOf(imie);
+                    int wCombi = Regex.Match(input, "(?<![^ ])" + Regex.Escape(imie) + "(?![^ ])").Index;
 
                     if (wCombi != -1)
                     {
@@ -81,7 +81,7 @@ namespace dorvaRel.Helpers.Classes
                         
 
                         //szukam nazwiska po
-                        wCombi = input.IndexOf(imie);
+                        wCombi = Regex.Match(input, "(?<![^ ])" + Regex.Escape(imie) + "(?![^ ])").Index;
                         wCombi = input.IndexOf(" ", wCombi);
                         if (wCombi != -1)
                         {

@@ -57,6 +57,7 @@ namespace dorvaRel.Helpers.Classes
             xmlString = xmlString.Replace("&#x1D;", "?");
             xmlString = xmlString.Replace("&#x1E;", "?");
             xmlString = xmlString.Replace("&#x1F;", "?");
+            xmlString = Regex.Replace(xmlString, "&#x(0?[0-8]|1[0-9]);", "?");
 
             XmlConvert.VerifyXmlChars(xmlString);
 
@@ -97,6 +98,7 @@ namespace dorvaRel.Helpers.Classes
             XmlDocumentFragment xmlNewDocFrag = _xmlDoc.CreateDocumentFragment();
             xmlNewDocFrag.InnerXml = xmlFragment;
             XmlNode xmlWhereToInsertAfterNode = _xmlDoc.SelectSingleNode(xPath);
+            if (xmlWhereToInsertAfterNode is XmlDocument) xmlWhereToInsertAfterNode = _xmlDoc.DocumentElement.LastChild;
             _xmlDoc.DocumentElement.InsertAfter(xmlNewDocFrag, xmlWhereToInsertAfterNode);
         }
 
@@ -105,6 +107,7 @@ namespace dorvaRel.Helpers.Classes
             XmlDocumentFragment xmlNewDocFrag = _xmlDoc.CreateDocumentFragment();
             xmlNewDocFrag.InnerXml = xmlFragment;
             XmlNode xmlWhereToInsertAfterNode = _xmlDoc.SelectSingleNode(xPath);
+            if (xmlWhereToInsertAfterNode is XmlDocument) xmlWhereToInsertAfterNode = _xmlDoc.DocumentElement.FirstChild;
             _xmlDoc.DocumentElement.InsertBefore(xmlNewDocFrag, xmlWhereToInsertAfterNode);
         }
 
@@ -122,9 +125,9 @@ namespace dorvaRel.Helpers.Classes
             if (withXSLTTransformation)
             {
                 transform.Load(transformingXslt, XsltSettings.TrustedXslt, new XmlUrlResolver());
-                writerSettings = transform.OutputSettings;
+                writerSettings = transform.OutputSettings?.Clone();
             }
-            writerSettings = new XmlWriterSettings();
+            writerSettings = writerSettings ?? new XmlWriterSettings();
             writerSettings.Indent = true;
             writerSettings.IndentChars = "\t";
             writerSettings.ConformanceLevel = ConformanceLevel.Auto;

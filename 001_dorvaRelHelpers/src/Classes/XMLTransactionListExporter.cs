@@ -50,8 +50,8 @@ namespace dorvaRel.Helpers.Classes
 "<AccountName></AccountName>\r\n" +
 "<AccountNumber></AccountNumber>\r\n" +
 "</Account>\r\n",
-accountAvailableFunds,
-accountBalance,
+accountAvailableFunds.ToString(CultureInfo.InvariantCulture),
+accountBalance.ToString(CultureInfo.InvariantCulture),
 accountCurrency,
 accountId
 );

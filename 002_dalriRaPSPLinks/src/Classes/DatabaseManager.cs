@@ -34,7 +34,7 @@ namespace dalriRaPSPLinks.Classes
         private static string DecodeSQLQuery(string query)
         {
             foreach (string systemParamName in _systemParamsDict.Keys)
-                query = query.Replace("{" + systemParamName + "}", _systemParamsDict[systemParamName].ToString());
+                query = query.Replace("{" + systemParamName + "}", Convert.ToString(_systemParamsDict[systemParamName]));
 
             return query;
         }
@@ -52,8 +52,8 @@ namespace dalriRaPSPLinks.Classes
                 var paramName = xSystemParam.Attribute("name").Value;
                 var paramQuery = xSystemParam.Value;
 
-                // Each parameter query runs at once against the system's database. A null result
-                // makes DecodeSQLQuery throw when it calls ToString.
+                // Each parameter query runs at once against the system's database. No row or NULL
+                // gives empty text in DecodeSQLQuery.
                 _systemParamsDict.Add(paramName, SQLExecuteScalar(system, paramQuery));
             }
         }

@@ -114,7 +114,7 @@ namespace dalriRaPSPLinks.PSPs
                 // A new GUID on every call means a retried call is never deduplicated and can
                 // create a second payment.
                 request.Content.Headers.Add("Idempotency-Key", Guid.NewGuid().ToString());
-                HttpResponseMessage response = await client.SendAsync(request);
+                using HttpResponseMessage response = await client.SendAsync(request);
                 String responseContent = "";
                 try
                 {
