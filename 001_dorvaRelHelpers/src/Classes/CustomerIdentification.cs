@@ -56,7 +56,7 @@ namespace dorvaRel.Helpers.Classes
                     imie = spImie[0];
 
                     //szukam imienia
-                    int wCombi = Regex.Match(input, "(?<![^ ])" + Regex.Escape(imie) + "(?![^ ])").Index;
+                    int wImie = Regex.Match(input, "(?<![^ ])" + Regex.Escape(imie) + "(?![^ ])").Index, wCombi = wImie;
 
                     if (wCombi != -1)
                     {
@@ -81,8 +81,7 @@ namespace dorvaRel.Helpers.Classes
                         
 
                         //szukam nazwiska po
-                        wCombi = Regex.Match(input, "(?<![^ ])" + Regex.Escape(imie) + "(?![^ ])").Index;
-                        wCombi = input.IndexOf(" ", wCombi);
+                        wCombi = input.IndexOf(" ", wImie);
                         if (wCombi != -1)
                         {
                             //nazwisko po jest
