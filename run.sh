@@ -27,6 +27,6 @@ case "${1:-}" in
     cd tests/bin/Debug/net48
     ${xvfb[@]+"${xvfb[@]}"} mono xunit.console.exe Tests.dll -noappdomain ;;
   start)
-    ${xvfb[@]+"${xvfb[@]}"} mono 002_dalriRaPSPLinks/bin/Debug/net48/dalriRaPSPLinks.exe ;;
+    ${xvfb[@]+"${xvfb[@]}"} mono dalriRaPSPLinks/bin/Debug/net48/dalriRaPSPLinks.exe ;;
   *) echo "usage: bash run.sh test|start" >&2; exit 2 ;;
 esac
