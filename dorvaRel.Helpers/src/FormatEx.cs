@@ -106,14 +106,12 @@ namespace dorvaRel.Helpers
 
         public static Boolean IsIBANPL(String numerRachunku)
         {
-            Boolean bRet = false;
             // "(PL|)" allows an empty prefix, so 26 digits alone, after removing spaces and
             // dashes, match as well.
             Regex re = new Regex(@"^(PL|)\d{26}$");
             Match m = re.Match(numerRachunku.Replace(" ", "").Replace("-", ""));
-            bRet = m.Success;
 
-            return bRet;
+            return m.Success;
         }
 
         public static Boolean IsIBANNONPL(String numerRachunku)

@@ -20,12 +20,12 @@ namespace dorvaRel.Helpers
         {
             // One int per started group of 4 characters; an empty string gives a negative size and
             // throws.
-            int[] bin = new int[((str.Length * 8 - 8) >> 5) + 1];
-            int mask = (1 << 8) - 1;
+            int[] bin = new int[((str.Length * chrsz - chrsz) >> 5) + 1];
+            int mask = (1 << chrsz) - 1;
 
-            for (int i = 0; i < str.Length * 8; i += 8)
+            for (int i = 0; i < str.Length * chrsz; i += chrsz)
             {
-                bin[i >> 5] |= (str[i / 8] & mask) << (24 - (i % 32));
+                bin[i >> 5] |= (str[i / chrsz] & mask) << (24 - (i % 32));
             }
 
             return bin;
@@ -62,15 +62,14 @@ namespace dorvaRel.Helpers
             Buffer.BlockCopy(buffer, 0, combined, 64, buffer.Length * 4);
 
             // The length in bits counts the 64-byte pad plus 8 bits per data character.
-            int[] hash = core_sha1(combined, 512 + data.Length * 8);
+            int[] hash = core_sha1(combined, 512 + data.Length * chrsz);
 
             int[] combined2 = new int[opad.Length + hash.Length];
             Buffer.BlockCopy(opad, 0, combined2, 0, opad.Length * 4);
             Buffer.BlockCopy(hash, 0, combined2, 64, hash.Length * 4);
 
             // The outer hash covers the 512-bit outer pad plus the 160-bit inner digest.
-            int[] result = core_sha1(combined2, 512 + 160);
-            return result;
+            return core_sha1(combined2, 512 + 160);
         }
 
         public static int[] core_sha1(int[] x, int len)
@@ -134,17 +133,17 @@ namespace dorvaRel.Helpers
             return new int[] { a, b, c, d, e };
         }
 
-        public static byte[] GetBytes(int[] bAHash)
+        public static byte[] GetBytes(int[] hash)
         {
             byte[] arr;
 
             using (MemoryStream ms = new MemoryStream())
             {
-                for (int i = 0; i < bAHash.Length; i++)
+                for (int i = 0; i < hash.Length; i++)
                 {
                     // BitConverter output is little-endian on the usual platforms; the reversal
                     // yields the big-endian byte order of the SHA-1 digest.
-                    ms.Write(ReverseBytes(BitConverter.GetBytes(bAHash[i])), 0, 4);
+                    ms.Write(ReverseBytes(BitConverter.GetBytes(hash[i])), 0, 4);
                 }
                 arr = ms.ToArray();
             }
@@ -229,7 +228,7 @@ namespace dorvaRel.Helpers
             // odd-length input throws on the final Substring.
             string binStr = "";
             for (int i = 0; i < hex.Length; i += 2)
-                binStr += Convert.ToChar(Convert.ToInt32(hex.Substring(i, 2), 16)); ;
+                binStr += Convert.ToChar(Convert.ToInt32(hex.Substring(i, 2), 16));
 
             return binStr;
         }

@@ -18,10 +18,10 @@ namespace dorvaRel.Helpers.Classes
         {
             var result = "";
 
-            var kodPocztowy = System.Text.RegularExpressions.Regex.Match(transactionDescription, @"\b(?<kodPocztowy>\d{2}\-\d{3})\b");
-            if (kodPocztowy.Success)
+            var kodPocztowyMatch = System.Text.RegularExpressions.Regex.Match(transactionDescription, @"\b(?<kodPocztowy>\d{2}\-\d{3})\b");
+            if (kodPocztowyMatch.Success)
             {
-                result = kodPocztowy.Groups["kodPocztowy"].Value;
+                result = kodPocztowyMatch.Groups["kodPocztowy"].Value;
             }
 
             return result;
@@ -31,8 +31,8 @@ namespace dorvaRel.Helpers.Classes
         {
             String email = "";
 
-            var eMail = Regex.Match(transactionDescription, @"(?<email>[a-zA-Z0-9+\._\-]+@[a-zA-Z0-9\._\-]+\.[a-zA-Z0-9_\-]+)");
-            if (eMail.Success) email = eMail.Groups["email"].Value;
+            var emailMatch = Regex.Match(transactionDescription, @"(?<email>[a-zA-Z0-9+\._\-]+@[a-zA-Z0-9\._\-]+\.[a-zA-Z0-9_\-]+)");
+            if (emailMatch.Success) email = emailMatch.Groups["email"].Value;
 
             return email;
         }
@@ -148,8 +148,7 @@ namespace dorvaRel.Helpers.Classes
 
                 if (isMatchingNameOnly)
                 {
-                    r = false;
-                    return r;
+                    return false;
                 }
             }
 
@@ -236,7 +235,7 @@ namespace dorvaRel.Helpers.Classes
 
         public static List<string> GetPossibleFragmentsForNumerDokumentu(String paymentDetails, bool upperCase = false, bool stripMaskChars = true)
         {
-            List<string> results = GetTytulemPartsForDokumentFinansowy(paymentDetails).Where(w => w.Length >= 3)
+            List<string> results = GetTytulemPartsForDokumentFinansowy(paymentDetails).Where(w => w.Length >= DOKUMENT_FINANSOWY_NUMER_MIN_LENGTH)
                                         .Select(s => "'" + (stripMaskChars ? StripNumerDokumentuFinansowego(upperCase ? 
                                             s.Replace("'", "").ToUpper() : s.Replace("'", "")) : (upperCase ? 
                                             s.Replace("'", "").ToUpper() : s.Replace("'", ""))) + "'")
@@ -254,9 +253,9 @@ namespace dorvaRel.Helpers.Classes
                 if (invoiceMatch.Success)
                 {
                     var invoice = invoiceMatch.Groups["INV"].Value.RemoveSpaces();
-                    results.Add(("'" + (stripMaskChars ? StripNumerDokumentuFinansowego(upperCase ?
+                    results.Add("'" + (stripMaskChars ? StripNumerDokumentuFinansowego(upperCase ?
                                             invoice.Replace("'", "").ToUpper() : invoice.Replace("'", "")) : (upperCase ?
-                                            invoice.Replace("'", "").ToUpper() : invoice.Replace("'", ""))) + "'"));
+                                            invoice.Replace("'", "").ToUpper() : invoice.Replace("'", ""))) + "'");
                 }
             }
 

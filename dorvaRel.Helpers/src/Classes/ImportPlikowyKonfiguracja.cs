@@ -52,8 +52,7 @@ namespace dorvaRel.Helpers.Classes
             }
 
             var configText = File.ReadAllText(configFilePath);
-            JObject obj = JObject.Parse(configText);
-            return obj;
+            return JObject.Parse(configText);
         }
     }
 }

@@ -37,7 +37,6 @@ namespace dorvaRel.Helpers.Classes
 
         public void ClearBrowserSession()
         {
-            const int INTERNET_OPTION_END_BROWSER_SESSION = 42;
             InternetSetOption(IntPtr.Zero, INTERNET_OPTION_END_BROWSER_SESSION, IntPtr.Zero, 0);
         }
 

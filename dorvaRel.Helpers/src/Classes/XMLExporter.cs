@@ -88,9 +88,7 @@ namespace dorvaRel.Helpers.Classes
 
         public void ExportToXml(Type exportDataType, object exportData)
         {
-            string xmlString = SerializeToXmlString(exportDataType, exportData, DocumentElement);
-
-            _xmlDoc.LoadXml(xmlString);
+            _xmlDoc.LoadXml(SerializeToXmlString(exportDataType, exportData, DocumentElement));
         }
 
         public void InsertXmlAfter(string xmlFragment, string xPath = "/")
@@ -106,16 +104,14 @@ namespace dorvaRel.Helpers.Classes
         {
             XmlDocumentFragment xmlNewDocFrag = _xmlDoc.CreateDocumentFragment();
             xmlNewDocFrag.InnerXml = xmlFragment;
-            XmlNode xmlWhereToInsertAfterNode = _xmlDoc.SelectSingleNode(xPath);
-            if (xmlWhereToInsertAfterNode is XmlDocument) xmlWhereToInsertAfterNode = _xmlDoc.DocumentElement.FirstChild;
-            _xmlDoc.DocumentElement.InsertBefore(xmlNewDocFrag, xmlWhereToInsertAfterNode);
+            XmlNode xmlWhereToInsertBeforeNode = _xmlDoc.SelectSingleNode(xPath);
+            if (xmlWhereToInsertBeforeNode is XmlDocument) xmlWhereToInsertBeforeNode = _xmlDoc.DocumentElement.FirstChild;
+            _xmlDoc.DocumentElement.InsertBefore(xmlNewDocFrag, xmlWhereToInsertBeforeNode);
         }
 
         public void TransformXML(string transformingXslt, bool withXSLTTransformation, Encoding outputEncoding)
         {
-            var transformedXml = TransformXML(_xmlDoc, transformingXslt, withXSLTTransformation, outputEncoding);
-
-            _xmlDoc.LoadXml(transformedXml);
+            _xmlDoc.LoadXml(TransformXML(_xmlDoc, transformingXslt, withXSLTTransformation, outputEncoding));
         }
 
         public static string TransformXML(XmlDocument xmlDoc, string transformingXslt, bool withXSLTTransformation, Encoding outputEncoding)
@@ -196,12 +192,10 @@ namespace dorvaRel.Helpers.Classes
                 if (!OmitXmlDeclaration)
                 {
                     XmlDeclaration decl = _xmlDoc.CreateXmlDeclaration("1.0", OutputEncoding.WebName, null);
-                    XmlElement root = _xmlDoc.DocumentElement;
-                    _xmlDoc.InsertBefore(decl, root);
+                    _xmlDoc.InsertBefore(decl, _xmlDoc.DocumentElement);
                 }
 
-                string xmlOut = _xmlDoc.OuterXml;
-                File.WriteAllText(fileName, xmlOut, OutputEncoding);
+                File.WriteAllText(fileName, _xmlDoc.OuterXml, OutputEncoding);
             }
             catch (Exception)
             {

@@ -6,7 +6,7 @@ namespace dorvaRel.Helpers.Classes
 {
     public class XMLTransactionListExporter
     {
-        public const string DOCUMEMT_ROOT = "DocumentElement";
+        public const string DOCUMENT_ROOT = "DocumentElement";
 
         public static void SetDocumentRoot(XmlDocument xmlDoc, string decimalSeparator)
         {
@@ -25,9 +25,7 @@ namespace dorvaRel.Helpers.Classes
 
         public static void PrepareTransactionsData(XmlDocument xmlDoc, Type dataType, object data)
         {
-            string xmlString = XMLExporter.SerializeToXmlString(dataType, data, DOCUMEMT_ROOT);
-
-            xmlDoc.LoadXml(xmlString);
+            xmlDoc.LoadXml(XMLExporter.SerializeToXmlString(dataType, data, DOCUMENT_ROOT));
         }
 
         #region Prepare special XML fragments

@@ -197,9 +197,7 @@ namespace dorvaRel.Helpers.Services
             manager.AddNamespace("a", "http://www.w3.org/2005/08/addressing");
             manager.AddNamespace("ns", "http://CIS/BIR/PUBL/2014/07");
 
-            String strNode;
-
-            strNode = HttpUtility.HtmlDecode(xDoc.SelectSingleNode("//s:Body/ns:DaneSzukajResponse/ns:DaneSzukajResult", manager).InnerText);
+            String strNode = HttpUtility.HtmlDecode(xDoc.SelectSingleNode("//s:Body/ns:DaneSzukajResponse/ns:DaneSzukajResult", manager).InnerText);
 
             if (!String.IsNullOrEmpty(strNode))
             {
@@ -249,7 +247,7 @@ namespace dorvaRel.Helpers.Services
                 }
                 else
                 {
-                    DanePodmiotu dpin = (DanePodmiotu)e.UserState;
+                    DanePodmiotu danePodmiotu = (DanePodmiotu)e.UserState;
 
                     XmlDocument xDoc = new XmlDocument();
                     xDoc.LoadXml(e.Result);
@@ -263,46 +261,46 @@ namespace dorvaRel.Helpers.Services
                     {
                         // Only empty fields are filled, so a second pass for natural persons never
                         // overwrites values from the first report.
-                        if (String.IsNullOrEmpty(dpin.Imie))
+                        if (String.IsNullOrEmpty(danePodmiotu.Imie))
                         {
-                            dpin.Imie = imie;
+                            danePodmiotu.Imie = imie;
                         }
-                        if (String.IsNullOrEmpty(dpin.Nazwisko))
+                        if (String.IsNullOrEmpty(danePodmiotu.Nazwisko))
                         {
-                            dpin.Nazwisko = nazwisko;
+                            danePodmiotu.Nazwisko = nazwisko;
                         }
-                        if (String.IsNullOrEmpty(dpin.NumerNieruchomosci))
+                        if (String.IsNullOrEmpty(danePodmiotu.NumerNieruchomosci))
                         {
-                            dpin.NumerNieruchomosci = numerNieruchomosci;
+                            danePodmiotu.NumerNieruchomosci = numerNieruchomosci;
                         }
-                        if (String.IsNullOrEmpty(dpin.NumerLokalu))
+                        if (String.IsNullOrEmpty(danePodmiotu.NumerLokalu))
                         {
-                            dpin.NumerLokalu = numerLokalu;
+                            danePodmiotu.NumerLokalu = numerLokalu;
                         }
 
-                        if (!dpin.Checked)
+                        if (!danePodmiotu.Checked)
                         {
                             // Sole traders need a second report for the owner's given name and
                             // surname; Checked set to true stops any third request.
-                            if (dpin.TypPodmiotu == "F" || dpin.TypPodmiotu == "LF")
+                            if (danePodmiotu.TypPodmiotu == "F" || danePodmiotu.TypPodmiotu == "LF")
                             {
-                                dpin.Checked = true;
+                                danePodmiotu.Checked = true;
 
                                 WebClient webC = new WebClient();
                                 webC.DownloadStringCompleted += new DownloadStringCompletedEventHandler(WebC_GUSDaneRaportDownloadStringCompleted);
                                 webC.Encoding = Encoding.UTF8;
                                 webC.Headers.Add("APIKEY", "YOUR_API_KEY");
-                                webC.DownloadStringAsync(new Uri("https://api.example/services/gus2.php?regon=" + dpin.REGON + "&raport=PublDaneRaportFizycznaOsoba"), dpin);
+                                webC.DownloadStringAsync(new Uri("https://api.example/services/gus2.php?regon=" + danePodmiotu.REGON + "&raport=PublDaneRaportFizycznaOsoba"), danePodmiotu);
                             }
                             else
                             {
-                                dpin.Checked = true;
-                                OnPobierzDanePodmiotuResult(dpin);
+                                danePodmiotu.Checked = true;
+                                OnPobierzDanePodmiotuResult(danePodmiotu);
                             }
                         }
                         else
                         {
-                            OnPobierzDanePodmiotuResult(dpin);
+                            OnPobierzDanePodmiotuResult(danePodmiotu);
                         }
                     }
                     else
@@ -330,8 +328,7 @@ namespace dorvaRel.Helpers.Services
             manager.AddNamespace("a", "http://www.w3.org/2005/08/addressing");
             manager.AddNamespace("ns", "http://CIS/BIR/PUBL/2014/07");
 
-            String strNode;
-            strNode = HttpUtility.HtmlDecode(xmlDoc.SelectSingleNode("//s:Body/ns:DanePobierzPelnyRaportResponse/ns:DanePobierzPelnyRaportResult", manager).InnerText);
+            String strNode = HttpUtility.HtmlDecode(xmlDoc.SelectSingleNode("//s:Body/ns:DanePobierzPelnyRaportResponse/ns:DanePobierzPelnyRaportResult", manager).InnerText);
 
             if (!String.IsNullOrEmpty(strNode))
             {
