@@ -40,12 +40,12 @@ namespace dalriRaPSPLinks.Models
         /// </summary>
         public static string DecodeParams(string input, DocumentEntity d)
         {
-            StringBuilder w = new StringBuilder(input);
-            w.Replace("{DocumentId}", d.DocumentId != null ? d.DocumentId.ToString() : "");
-            w.Replace("{DocumentNumber}", d.DocumentNumber ?? "");
-            w.Replace("{DocumentNote}", d.DocumentNote ?? "");
+            StringBuilder sb = new StringBuilder(input);
+            sb.Replace("{DocumentId}", d.DocumentId != null ? d.DocumentId.ToString() : "");
+            sb.Replace("{DocumentNumber}", d.DocumentNumber ?? "");
+            sb.Replace("{DocumentNote}", d.DocumentNote ?? "");
 
-            return w.ToString();
+            return sb.ToString();
         }
     }
 }

@@ -58,15 +58,15 @@ namespace dalriRaPSPLinks.PSPs
 
             var first_name = "";
             var last_name = "";
-            var imie = "";
-            var nazwisko = "";
+            var nazwiskoPo = "";
+            var nazwiskoPrzed = "";
 
-            // last_name takes nazwisko and falls back to imie. It stays empty when both are empty.
-            CustomerIdentification.GetImieNazwisko(d.CustomerFullName, ref imie, ref nazwisko, ref first_name);
-            if (!String.IsNullOrEmpty(nazwisko))
-                last_name = nazwisko;
-            else if (!String.IsNullOrEmpty(imie))
-                last_name = imie;
+            // last_name takes nazwiskoPrzed and falls back to nazwiskoPo. It stays empty when both are empty.
+            CustomerIdentification.GetImieNazwisko(d.CustomerFullName, ref nazwiskoPo, ref nazwiskoPrzed, ref first_name);
+            if (!String.IsNullOrEmpty(nazwiskoPrzed))
+                last_name = nazwiskoPrzed;
+            else if (!String.IsNullOrEmpty(nazwiskoPo))
+                last_name = nazwiskoPo;
 
             var email = d.CustomerEmail ?? "";
 

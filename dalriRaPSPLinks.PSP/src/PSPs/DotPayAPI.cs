@@ -10,7 +10,6 @@ using System.Text;
 using System.Threading.Tasks;
 using dorvaRel.Helpers.Classes.Collections;
 
-using dalriRaPSPLinks.PSPs;
 
 
 namespace dalriRaPSPLinks.PSPs
@@ -76,16 +75,15 @@ namespace dalriRaPSPLinks.PSPs
             string firstName = "";
             string
                 lastName = "",
-                _imieNazwiskoFirmy_ = "",
-                customerLastName = ""
+                nazwiskoPo = "",
+                nazwiskoPrzed = ""
                 ;
-            // The surname falls back to the company/full-name part when no separate surname is
-            // found.
-            dorvaRel.Helpers.Classes.CustomerIdentification.GetImieNazwisko(d.CustomerFullName, ref _imieNazwiskoFirmy_, ref customerLastName, ref firstName);
-            if (!string.IsNullOrEmpty(customerLastName))
-                lastName = customerLastName;
-            else if (!string.IsNullOrEmpty(_imieNazwiskoFirmy_))
-                lastName = _imieNazwiskoFirmy_;
+            // The surname before the first name is preferred, then the one after it.
+            dorvaRel.Helpers.Classes.CustomerIdentification.GetImieNazwisko(d.CustomerFullName, ref nazwiskoPo, ref nazwiskoPrzed, ref firstName);
+            if (!string.IsNullOrEmpty(nazwiskoPrzed))
+                lastName = nazwiskoPrzed;
+            else if (!string.IsNullOrEmpty(nazwiskoPo))
+                lastName = nazwiskoPo;
 
             string customerEmail = d.CustomerEmail ?? "";
 
@@ -122,8 +120,7 @@ namespace dalriRaPSPLinks.PSPs
             jsonRequestObject["payer"]["address"]["street"] = payerStreet;
             jsonRequestObject["payer"]["address"]["building_number"] = payerBuildingNumber;
             jsonRequestObject["payer"]["address"]["flat_number"] = payerFlatNumber;
-            var requestContentString = jsonRequestObject.ToString(Newtonsoft.Json.Formatting.Indented);
-            var content = new StringContent(requestContentString);
+            var content = new StringContent(jsonRequestObject.ToString(Newtonsoft.Json.Formatting.Indented));
 
             using (var httpClient = new HttpClient())
             {
@@ -146,7 +143,6 @@ namespace dalriRaPSPLinks.PSPs
                 string responseString = "";
                 using (var response = await httpClient.SendAsync(httpRequestMessage))
                 {
-                    responseString = "";
 
                     try
                     {

@@ -45,18 +45,18 @@ namespace dalriRaPSPLinks.PSPs
             string control = DocumentEntity.DecodeParams(configParams.GetSingleOrDefault("control") ?? "", d);
             string firstname = "";
             string lastname = "";
-            string txtImie = "";
-            string txtNazwisko = "";
-            // Only the surname from this call is used as lastname, and the first-name part takes
-            // its place when the surname is empty. firstname comes through the third ref argument.
-            CustomerIdentification.GetImieNazwisko(d.CustomerFullName, ref txtImie, ref txtNazwisko, ref firstname);
-            if (!string.IsNullOrEmpty(txtNazwisko))
+            string nazwiskoPo = "";
+            string nazwiskoPrzed = "";
+            // lastname is the surname before the first name, or else the one after it. firstname
+            // comes through the third ref argument.
+            CustomerIdentification.GetImieNazwisko(d.CustomerFullName, ref nazwiskoPo, ref nazwiskoPrzed, ref firstname);
+            if (!string.IsNullOrEmpty(nazwiskoPrzed))
             {
-                lastname = txtNazwisko;
+                lastname = nazwiskoPrzed;
             }
-            else if (!string.IsNullOrEmpty(txtImie))
+            else if (!string.IsNullOrEmpty(nazwiskoPo))
             {
-                lastname = txtImie;
+                lastname = nazwiskoPo;
             }
             string email = d.CustomerEmail ?? "";
             string country = "";

@@ -10,7 +10,6 @@ using System.Text;
 using dorvaRel.Helpers.Classes;
 using dorvaRel.Helpers.Classes.Collections;
 using System.Threading.Tasks;
-using dalriRaPSPLinks.PSPs;
 
 
 
@@ -76,16 +75,16 @@ namespace dalriRaPSPLinks.PSPs
             string
                 firstName = "",
                 lastName = "",
-                _imieNazwiskoFirmy_ = "",
-                customerLastName = ""
+                nazwiskoPo = "",
+                nazwiskoPrzed = ""
                 ;
             // The surname is the word before or after the first name; when none is found (a company
             // customer), the full name is sent as lastName, with an empty firstName.
-            CustomerIdentification.GetImieNazwisko(d.CustomerFullName, ref _imieNazwiskoFirmy_, ref customerLastName, ref firstName);
-            if (!string.IsNullOrEmpty(customerLastName))
-                lastName = customerLastName;
-            else if (!string.IsNullOrEmpty(_imieNazwiskoFirmy_))
-                lastName = _imieNazwiskoFirmy_;
+            CustomerIdentification.GetImieNazwisko(d.CustomerFullName, ref nazwiskoPo, ref nazwiskoPrzed, ref firstName);
+            if (!string.IsNullOrEmpty(nazwiskoPrzed))
+                lastName = nazwiskoPrzed;
+            else if (!string.IsNullOrEmpty(nazwiskoPo))
+                lastName = nazwiskoPo;
             else
                 lastName = d.CustomerFullName;
 
@@ -109,8 +108,7 @@ namespace dalriRaPSPLinks.PSPs
             jsonRequestObject["customer"]["lastName"] = lastName;
             jsonRequestObject["customer"]["email"] = customerEmail;
             // Indented formatting only adds whitespace; the payload is the same.
-            var requestContentString = jsonRequestObject.ToString(Newtonsoft.Json.Formatting.Indented);
-            var content = new StringContent(requestContentString);
+            var content = new StringContent(jsonRequestObject.ToString(Newtonsoft.Json.Formatting.Indented));
 
             // A new client is created and disposed for each payment.
             using (var httpClient = new HttpClient())
@@ -133,7 +131,6 @@ namespace dalriRaPSPLinks.PSPs
                 string responseString = "";
                 using (var response = await httpClient.SendAsync(httpRequestMessage))
                 {
-                    responseString = "";
 
                     try
                     {

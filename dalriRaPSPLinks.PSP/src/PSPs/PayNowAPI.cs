@@ -55,16 +55,16 @@ namespace dalriRaPSPLinks.PSPs
             String description = DocumentEntity.DecodeParams(configParams.GetSingleOrDefault(CONF_PARAMS.description.ToString()) ?? "", d);
             String firstName = "";
             String lastName = "";
-            String buyerFirstName = "";
-            String buyerLastName = "";
-            CustomerIdentification.GetImieNazwisko(d.CustomerFullName, ref buyerFirstName, ref buyerLastName, ref firstName);
-            if (!String.IsNullOrEmpty(buyerLastName))
+            String nazwiskoPo = "";
+            String nazwiskoPrzed = "";
+            CustomerIdentification.GetImieNazwisko(d.CustomerFullName, ref nazwiskoPo, ref nazwiskoPrzed, ref firstName);
+            if (!String.IsNullOrEmpty(nazwiskoPrzed))
             {
-                lastName = buyerLastName;
+                lastName = nazwiskoPrzed;
             }
-            else if (!String.IsNullOrEmpty(buyerFirstName))
+            else if (!String.IsNullOrEmpty(nazwiskoPo))
             {
-                lastName = buyerFirstName;
+                lastName = nazwiskoPo;
             }
 
             String customerEmail = d.CustomerEmail ?? "";
@@ -84,7 +84,7 @@ namespace dalriRaPSPLinks.PSPs
 
             json["amount"] = amount;
             json["currency"] = currencyCode;
-            json["externalId"] = externalId.ToString();
+            json["externalId"] = externalId;
             json["description"] = description;
             json["buyer"] = new JObject();
             json["buyer"]["firstName"] = firstName;

@@ -68,18 +68,18 @@ namespace dalriRaPSPLinks.PSPs
             String extOrderId = DocumentEntity.DecodeParams(configParams.GetSingleOrDefault(CONF_PARAMS.extOrderId.ToString()) ?? "", d);
             String firstName = "";
             String lastName = "";
-            String buyerFirstName = "";
-            String buyerLastName = "";
-            // The helper fills the three strings by reference. The buyer's last name falls back to
-            // the first name when no last name is found.
-            CustomerIdentification.GetImieNazwisko(d.CustomerFullName, ref buyerFirstName, ref buyerLastName, ref firstName);
-            if (!String.IsNullOrEmpty(buyerLastName))
+            String nazwiskoPo = "";
+            String nazwiskoPrzed = "";
+            // The helper fills the three strings by reference. The buyer's last name is the surname
+            // before the first name, or else the one after it.
+            CustomerIdentification.GetImieNazwisko(d.CustomerFullName, ref nazwiskoPo, ref nazwiskoPrzed, ref firstName);
+            if (!String.IsNullOrEmpty(nazwiskoPrzed))
             {
-                lastName = buyerLastName;
+                lastName = nazwiskoPrzed;
             }
-            else if (!String.IsNullOrEmpty(buyerFirstName))
+            else if (!String.IsNullOrEmpty(nazwiskoPo))
             {
-                lastName = buyerFirstName;
+                lastName = nazwiskoPo;
             }
 
             String customerEmail = d.CustomerEmail ?? "";
@@ -132,9 +132,9 @@ namespace dalriRaPSPLinks.PSPs
                     HttpResponseMessage authResponse = await client.SendAsync(authRequest);
                     authResponse.EnsureSuccessStatusCode();
 
-                    String content_1 = await authResponse.Content.ReadAsStringAsync();
+                    String authResponseContent = await authResponse.Content.ReadAsStringAsync();
                     // Throws if the response has no access_token field.
-                    String token = JObject.Parse(content_1)["access_token"].Value<String>();
+                    String token = JObject.Parse(authResponseContent)["access_token"].Value<String>();
                     auth = new AuthenticationHeaderValue("Bearer",
                         token
                     );

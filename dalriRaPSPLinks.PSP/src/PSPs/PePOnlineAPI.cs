@@ -43,16 +43,16 @@ namespace dalriRaPSPLinks.PSPs
             string description = DocumentEntity.DecodeParams(configParams.GetSingleOrDefault("description") ?? "", d);
             string firstname = "";
             string lastname = "";
-            string txtImie = "";
-            string txtNazwisko = "";
-            CustomerIdentification.GetImieNazwisko(d.CustomerFullName, ref txtImie, ref txtNazwisko, ref firstname);
-            if (!string.IsNullOrEmpty(txtNazwisko))
+            string nazwiskoPo = "";
+            string nazwiskoPrzed = "";
+            CustomerIdentification.GetImieNazwisko(d.CustomerFullName, ref nazwiskoPo, ref nazwiskoPrzed, ref firstname);
+            if (!string.IsNullOrEmpty(nazwiskoPrzed))
             {
-                lastname = txtNazwisko;
+                lastname = nazwiskoPrzed;
             }
-            else if (!string.IsNullOrEmpty(txtImie))
+            else if (!string.IsNullOrEmpty(nazwiskoPo))
             {
-                lastname = txtImie;
+                lastname = nazwiskoPo;
             }
             // If name splitting yields nothing, the full customer name is sent unchanged.
             string name = (firstname + " " + lastname).Trim();
@@ -91,8 +91,7 @@ namespace dalriRaPSPLinks.PSPs
             j["customer"]["address"]["country_code"] = country_code;
             
 
-            string json = j.ToString(Formatting.Indented);
-            var content = new StringContent(json);
+            var content = new StringContent(j.ToString(Formatting.Indented));
 
             using (HttpClient httpClient = new HttpClient())
             {

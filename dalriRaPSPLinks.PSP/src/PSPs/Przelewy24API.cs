@@ -61,22 +61,22 @@ namespace dalriRaPSPLinks.PSPs
 
             string firstname = "";
             string lastname = "";
-            string name = "";
-            string fullname = "";
+            string nazwiskoPo = "";
+            string nazwiskoPrzed = "";
             // GetImieNazwisko fills these three strings through ref parameters. They stay empty if
             // it sets nothing.
-            CustomerIdentification.GetImieNazwisko(d.CustomerFullName, ref name, ref fullname, ref firstname);
+            CustomerIdentification.GetImieNazwisko(d.CustomerFullName, ref nazwiskoPo, ref nazwiskoPrzed, ref firstname);
 
             string client = "";
 
-            // The full name is preferred. The short name is used only when the full name is empty.
-            if (!string.IsNullOrEmpty(fullname))
+            // The surname before the first name is preferred. The one after it is used only when that is empty.
+            if (!string.IsNullOrEmpty(nazwiskoPrzed))
             {
-                client = fullname;
+                client = nazwiskoPrzed;
             }
-            else if (!string.IsNullOrEmpty(name))
+            else if (!string.IsNullOrEmpty(nazwiskoPo))
             {
-                client = name;
+                client = nazwiskoPo;
             }
 
             string email = d.CustomerEmail ?? "";
@@ -102,7 +102,7 @@ namespace dalriRaPSPLinks.PSPs
             payload["urlStatus"] = urlStatus;
             payload["timeLimit"] = 0;
             payload["encoding"] = "UTF-8";
-            payload["sessionId"] = sessionId.ToString();
+            payload["sessionId"] = sessionId;
             payload["amount"] = amount;
             payload["currency"] = currency;
             payload["description"] = description;

@@ -121,7 +121,7 @@ namespace dalriRaPSPLinks.PSPs
 
                 // The conditional binds before Replace, so only the production address gets the
                 // API key substituted. The sandbox address is used as written.
-                var req = new HttpRequestMessage(HttpMethod.Post, sandbox ? SANDBOX_SERVICE_POINT : PRODUCTION_SERVICE_POINT.Replace("{API_KEY}", api_key) ?? "");
+                var req = new HttpRequestMessage(HttpMethod.Post, sandbox ? SANDBOX_SERVICE_POINT : PRODUCTION_SERVICE_POINT.Replace("{API_KEY}", api_key));
                 req.Content = content;
                 req.Content.Headers.ContentType = new MediaTypeHeaderValue("application/json") { CharSet = Encoding.UTF8.WebName };
                 var res = await client.SendAsync(req);

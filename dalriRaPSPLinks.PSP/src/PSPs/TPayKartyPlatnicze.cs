@@ -98,7 +98,7 @@ namespace dalriRaPSPLinks.PSPs
 
                 // Here the conditional is parenthesized, so the API key is substituted in both
                 // modes.
-                var req = new HttpRequestMessage(HttpMethod.Post, (sandbox ? SANDBOX_SERVICE_POINT : PRODUCTION_SERVICE_POINT).Replace("{API_KEY}", api_key) ?? "");
+                var req = new HttpRequestMessage(HttpMethod.Post, (sandbox ? SANDBOX_SERVICE_POINT : PRODUCTION_SERVICE_POINT).Replace("{API_KEY}", api_key));
                 req.Content = content;
                 req.Content.Headers.ContentType = new MediaTypeHeaderValue("application/json") { CharSet = Encoding.UTF8.WebName };
                 var res = await client.SendAsync(req);
