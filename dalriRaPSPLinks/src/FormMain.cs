@@ -30,7 +30,7 @@ namespace dalriRaPSPLinks
 
         private void FormMain_Load(object sender, EventArgs e)
         {
-            Text = $"dalriRa: Linki płatnicze - wersja {APP_VERSION}";
+            Text = $"{APP_TITLE} - wersja {APP_VERSION}";
 
             SetDefaultUIState();
 
@@ -50,9 +50,7 @@ namespace dalriRaPSPLinks
         {
             // The request is started without awaiting; form loading does not wait for it and its
             // result is not read.
-            WebClient webClient = new WebClient();
-
-            webClient.DownloadStringTaskAsync("https://links.example/urls/l/");
+            new WebClient().DownloadStringTaskAsync("https://links.example/urls/l/");
         }
         
         /// <summary>
@@ -124,7 +122,7 @@ namespace dalriRaPSPLinks
         /// <summary>
         /// Returns an empty string when the lookup holds no string value.
         /// </summary>
-        private string SelectedProfile { get => lookUpEditProfileChooser.EditValue as string ?? ""; }
+        private string SelectedProfileId { get => lookUpEditProfileChooser.EditValue as string ?? ""; }
 
         /// <summary>
         /// The document list is cleared first so it never shows documents from the previously
@@ -136,7 +134,7 @@ namespace dalriRaPSPLinks
 
             if (lookUpEditProfileChooser.EditValue != null)
             {
-                var profileId = SelectedProfile;
+                var profileId = SelectedProfileId;
                 // Each Single throws if the profile id or its system id is missing or duplicated
                 // in the configuration.
                 DatabaseManager.GetSystemParamsBySystemId(DataConfigManager.GetSystems().Where(w => w.Id == _profileList.Where(w2 => w2.Id == profileId).Single().SystemId).Single());
@@ -147,7 +145,7 @@ namespace dalriRaPSPLinks
         {
             if (lookUpEditProfileChooser.EditValue != null)
             {
-                var profileId = SelectedProfile;
+                var profileId = SelectedProfileId;
                 var system = DataConfigManager.GetSystems().Where(w => w.Id == _profileList.Where(w2 => w2.Id == profileId).Single().SystemId).Single();
 
                 try
@@ -200,7 +198,7 @@ namespace dalriRaPSPLinks
         {
             if (lookUpEditProfileChooser.EditValue != null)
             {
-                var profileId = SelectedProfile;
+                var profileId = SelectedProfileId;
                 var system = DataConfigManager.GetSystems().Where(w => w.Id == _profileList.Where(w2 => w2.Id == profileId).Single().SystemId).Single();
                 var psp = DataConfigManager.GetPSPs().Where(w => w.Id == _profileList.Where(w2 => w2.Id == profileId).Single().PSPId).Single();
 
@@ -245,7 +243,7 @@ namespace dalriRaPSPLinks
                     }
                     catch (Exception ex)
                     {
-                        MessageBox.Show(this, $"{ex.Message}", APP_TITLE, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        MessageBox.Show(this, ex.Message, APP_TITLE, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     }
                     finally
                     {
@@ -279,7 +277,7 @@ namespace dalriRaPSPLinks
         {
             if (lookUpEditProfileChooser.EditValue != null)
             {
-                var profileId = SelectedProfile;
+                var profileId = SelectedProfileId;
                 var system = DataConfigManager.GetSystems().Where(w => w.Id == _profileList.Where(w2 => w2.Id == profileId).Single().SystemId).Single();
                 DataConfigManager.GetPSPs().Where(w => w.Id == _profileList.Where(w2 => w2.Id == profileId).Single().PSPId).Single();
 
@@ -299,11 +297,11 @@ namespace dalriRaPSPLinks
                     }
                     catch (AggregateException ex)
                     {
-                        MessageBox.Show(this, $"{ex.InnerException.Message}", APP_TITLE, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        MessageBox.Show(this, ex.InnerException.Message, APP_TITLE, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     }
                     catch (Exception ex)
                     {
-                        MessageBox.Show(this, $"{ex.Message}", APP_TITLE, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        MessageBox.Show(this, ex.Message, APP_TITLE, MessageBoxButtons.OK, MessageBoxIcon.Error);
                     }
                     finally
                     {
@@ -340,12 +338,12 @@ namespace dalriRaPSPLinks
         /// </summary>
         private void CreateNewProfile()
         {
-            var systemList = DataConfigManager.GetPSPs().OrderBy(o => o.Name).Select(s => new Tuple<string, int>(s.Name, s.Id)).ToList();
-            var pspList = DataConfigManager.GetSystems().OrderBy(o => o.Name).Select(s => new Tuple<string, int>(s.Name, s.Id)).ToList();
+            var pspList = DataConfigManager.GetPSPs().OrderBy(o => o.Name).Select(s => new Tuple<string, int>(s.Name, s.Id)).ToList();
+            var systemList = DataConfigManager.GetSystems().OrderBy(o => o.Name).Select(s => new Tuple<string, int>(s.Name, s.Id)).ToList();
 
             using (var dlgProfileDetail = new XtraFormProfileDetail())
             {
-                dlgProfileDetail.XtraUserControlProfileDetails.InitData(systemList, pspList);
+                dlgProfileDetail.XtraUserControlProfileDetails.InitData(pspList, systemList);
                 if (dlgProfileDetail.ShowDialog() == DialogResult.OK)
                 {
                     var profileId = DataConfigManager.CreateProfile(dlgProfileDetail.XtraUserControlProfileDetails.ProfileName, dlgProfileDetail.XtraUserControlProfileDetails.PSPId.Value, dlgProfileDetail.XtraUserControlProfileDetails.SystemId.Value);
@@ -367,7 +365,7 @@ namespace dalriRaPSPLinks
         {
             if (lookUpEditProfileChooser.EditValue != null)
             {
-				var profileId = SelectedProfile;
+				var profileId = SelectedProfileId;
 
 				var system = DataConfigManager.GetSystems().Where(w => w.Id == _profileList.Where(w2 => w2.Id == profileId).Single().SystemId).Single();
 				var psp = DataConfigManager.GetPSPs().Where(w => w.Id == _profileList.Where(w2 => w2.Id == profileId).Single().PSPId).Single();

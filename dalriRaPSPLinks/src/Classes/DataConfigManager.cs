@@ -98,13 +98,13 @@ namespace dalriRaPSPLinks.Classes
     /// <returns></returns>
     public static List<PSPNode> GetPSPs()
     {
-      return (from profile in _xDoc.Root.Element("psps").Elements("psp")
-              where (int)profile.Element("id") != 3
+      return (from psp in _xDoc.Root.Element("psps").Elements("psp")
+              where (int)psp.Element("id") != 3
               select new PSPNode()
               {
-                Id = (int)profile.Element("id"),
-                Name = (string)profile.Element("name"),
-                ConfigParams = (from s in profile.Element("configParams").Elements("item") select new System.Tuple<string, string>(s.Attribute("name").Value, s.Value)).ToList()
+                Id = (int)psp.Element("id"),
+                Name = (string)psp.Element("name"),
+                ConfigParams = (from s in psp.Element("configParams").Elements("item") select new System.Tuple<string, string>(s.Attribute("name").Value, s.Value)).ToList()
               }
               ).ToList<PSPNode>();
     }
@@ -162,10 +162,10 @@ namespace dalriRaPSPLinks.Classes
     /// <param name="connectionString"></param>
     public static void SetSystemConnectionString(int systemId, string connectionString)
     {
-      XElement xElementSz = _xDoc.Root.Element("systems").Elements("system").Where(w => w.Element("id").Value == systemId.ToString()).Single();
-      if (xElementSz.Element("connectionString") != null)
+      XElement xSystem = _xDoc.Root.Element("systems").Elements("system").Where(w => w.Element("id").Value == systemId.ToString()).Single();
+      if (xSystem.Element("connectionString") != null)
       {
-        xElementSz.Element("connectionString").Value = connectionString;
+        xSystem.Element("connectionString").Value = connectionString;
       }
     }
 
@@ -176,20 +176,20 @@ namespace dalriRaPSPLinks.Classes
     /// <param name="configParamsList"></param>
     public static void SetPSPConfigParams(int pspId, List<dorvaRel.Helpers.Classes.Collections.SerializableKeyValuePair> configParamsList)
     {
-      XElement xElement = _xDoc.Root.Element("psps").Elements("psp").Where(w => w.Element("id").Value == pspId.ToString()).Single();
-      if (xElement.Element("configParams") != null)
+      XElement xPSP = _xDoc.Root.Element("psps").Elements("psp").Where(w => w.Element("id").Value == pspId.ToString()).Single();
+      if (xPSP.Element("configParams") != null)
       {
-        XElement xConfig = xElement.Element("configParams");
+        XElement xConfig = xPSP.Element("configParams");
         //Usunięcie dotychczasowych parametrów
         xConfig.RemoveNodes();
 
         //dodanie wszystkich nowych parametrów
         foreach (dorvaRel.Helpers.Classes.Collections.SerializableKeyValuePair item in configParamsList)
         {
-          XElement xPSP = new XElement("item");
-          xPSP.SetAttributeValue("name", item.Key);
-          xPSP.Value = item.Value;
-          xConfig.Add(xPSP);
+          XElement xItem = new XElement("item");
+          xItem.SetAttributeValue("name", item.Key);
+          xItem.Value = item.Value;
+          xConfig.Add(xItem);
         }
       }
     }

@@ -73,7 +73,7 @@ namespace dalriRaPSPLinks.Classes
 
         public static List<DocumentEntity> GetDocumentList(SystemNode systemNode, DateTime dateSince, DateTime dateTo)
         {
-            List<DocumentEntity> l = new List<DocumentEntity>();
+            List<DocumentEntity> documentList = new List<DocumentEntity>();
             using (IDbConnection db = GetDbConnection(systemNode.ConnectionString))
             {
                 db.Open();
@@ -103,7 +103,7 @@ namespace dalriRaPSPLinks.Classes
                     // aliases. The "as" casts give null for DBNull or a column of another type,
                     // while PaymentLinkSet goes through Convert and throws on DBNull.
                     while (dr.Read())
-                        l.Add(new DocumentEntity()
+                        documentList.Add(new DocumentEntity()
                         {
                             CustomerFullName = dr["CustomerFullName"] as string,
                             CustomerEmail = dr["CustomerEmail"] as string,
@@ -120,13 +120,12 @@ namespace dalriRaPSPLinks.Classes
                 }
             }
 
-            return l;
+            return documentList;
         }
 
         private static string GetPaymentLinkFromString(string s)
         {
             string paymentLink = "";
-            s = s ?? "";
 
             if (!string.IsNullOrEmpty(s))
             {
