@@ -61,7 +61,8 @@ namespace dalriRaPSPLinks.PSPs
             var nazwiskoPo = "";
             var nazwiskoPrzed = "";
 
-            // last_name takes nazwiskoPrzed and falls back to nazwiskoPo. It stays empty when both are empty.
+            // last_name takes nazwiskoPrzed and falls back to nazwiskoPo. It stays empty when both
+            // are empty.
             CustomerIdentification.GetImieNazwisko(d.CustomerFullName, ref nazwiskoPo, ref nazwiskoPrzed, ref first_name);
             if (!String.IsNullOrEmpty(nazwiskoPrzed))
                 last_name = nazwiskoPrzed;

@@ -11,7 +11,6 @@ using System.Threading.Tasks;
 using dorvaRel.Helpers.Classes.Collections;
 
 
-
 namespace dalriRaPSPLinks.PSPs
 {
     /// <summary>
@@ -143,7 +142,6 @@ namespace dalriRaPSPLinks.PSPs
                 string responseString = "";
                 using (var response = await httpClient.SendAsync(httpRequestMessage))
                 {
-
                     try
                     {
                         // The body is read before the status check, so an error response's body

@@ -131,7 +131,6 @@ namespace dalriRaPSPLinks.PSPs
                 string responseString = "";
                 using (var response = await httpClient.SendAsync(httpRequestMessage))
                 {
-
                     try
                     {
                         // The body is read before the status check, so an error response's body

@@ -69,7 +69,8 @@ namespace dalriRaPSPLinks.PSPs
 
             string client = "";
 
-            // The surname before the first name is preferred. The one after it is used only when that is empty.
+            // The surname before the first name is preferred. The one after it is used only when
+            // that is empty.
             if (!string.IsNullOrEmpty(nazwiskoPrzed))
             {
                 client = nazwiskoPrzed;
